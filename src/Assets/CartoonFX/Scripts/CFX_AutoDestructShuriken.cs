@@ -1,0 +1,35 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+[RequireComponent(typeof(ParticleSystem))]
+public class CFX_AutoDestructShuriken : MonoBehaviour
+{
+	public bool OnlyDeactivate;
+
+	private void OnEnable()
+	{
+		StartCoroutine("CheckIfAlive");
+	}
+
+	private IEnumerator CheckIfAlive()
+	{
+		ParticleSystem ps = GetComponent<ParticleSystem>();
+		while (ps != null)
+		{
+			yield return new WaitForSeconds(0.5f);
+			if (!ps.IsAlive(true))
+			{
+				if (OnlyDeactivate)
+				{
+					base.gameObject.SetActive(false);
+				}
+				else
+				{
+					UnityEngine.Object.Destroy(base.gameObject);
+				}
+				break;
+			}
+		}
+	}
+}

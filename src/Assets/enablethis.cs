@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class enablethis : MonoBehaviour {
+	void Start () {
+		gameObject.SetActive (gameObject);
+	}
+}
