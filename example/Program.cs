@@ -74,12 +74,25 @@ public static class Program
         Console.WriteLine($"== scene {Application.loadedLevel} at {Time.timeSinceLevelLoad:0.0} s; camera at {camera?.transform.position} turned {camera?.transform.eulerAngles}");
         foreach (var l in Shown<levels>())
             Console.WriteLine($"{l.name}: {(l.open ? "done" : "not done")}, {(l.playable ? "playable" : "locked")}, {l.stars.Count(s => s.enabled)} stars, best time {l.curtime} s");
-        foreach (var t in Shown<Text>().Where(t => t.enabled && t.text != ""))
+        var castles = UnityEngine.Object.FindObjectsOfType<Castle>();
+        foreach (var c in castles)
+        {
+            var at = c.transform.position;
+            var soldiers = c.soldiers.Where(s => s).ToList();
+            var menu = c.buttons.GetComponent<CanvasGroup>().alpha > 0 ? ", menu open: " + string.Join(", ", new[] { c.upgradebutton, c.cancelbutton }.Select(b => b.name + (Responds(b.GetComponent<Button>()) ? " responds" : " does not respond"))) : "";
+            Console.WriteLine($"castle {Array.IndexOf(castles, c) + 1} at {at} screen {(Vector2)camera.WorldToScreenPoint(at)}: owner {c.playerid}, level {c.keeptext.text}, health {c.health}, range {c.range}, "
+                + $"soldiers {c.soldiercount} ({soldiers.Count(s => !s.knight)} villagers, {soldiers.Count(s => s.knight)} knights, {soldiers.Count(s => s.state == "idle")} in formation), "
+                + $"{c.state}{(c.target ? " castle " + (Array.IndexOf(castles, c.target) + 1) : "")}{menu}{(c.arrow.enabled ? $", arrow {c.arrow.rectTransform.sizeDelta.y:0}" : "")}");
+        }
+        foreach (var t in Shown<Text>().Where(t => t.enabled && t.text != "" && !Under<Castle>(t)))
             Console.WriteLine($"text {t.name}: {t.text.Replace("\n", " / ")}");
-        var buttons = Shown<Button>();
+        var buttons = Shown<Button>().Where(b => !Under<Castle>(b));
         if (buttons.Any()) Console.WriteLine("buttons: " + string.Join(", ", buttons.Select(b => b.name + (Responds(b) ? "" : " (does not respond)"))));
-        foreach (var g in Shown<CanvasGroup>().Where(g => g.alpha > 0))
+        foreach (var g in Shown<CanvasGroup>().Where(g => g.alpha > 0 && !Under<Castle>(g)))
             Console.WriteLine($"panel {g.name}: alpha {g.alpha:0.00}, scale {g.transform.localScale.x:0.00}");
+        foreach (var r in Shown<radar>())
+            Console.WriteLine($"minimap: camera at {r.camerasign.anchoredPosition}, " + string.Join(", ", r.GetComponentsInChildren<Image>().Where(i => i.name.EndsWith("(Clone)"))
+                .GroupBy(i => i.name.Replace("(Clone)", "") + " " + Name(i.color)).Select(g => $"{g.Count()} {g.Key}")));
         foreach (var f in Shown<fader>()) Console.WriteLine($"fader: alpha {f.img.color.a:0.00}");
         foreach (var s in Shown<AudioSource>().Where(s => s.played.Count > 0))
         {

@@ -38,5 +38,7 @@ public class MainMenuTests
         Program.Click("Level1", 1);
         Engine.Run(1.4f);
         Assert.Equal(1f, Object.FindObjectOfType<fader>().img.color.a, 2);
+        Engine.Run(0.2f);
+        Assert.Equal(1, Application.loadedLevel);
     }
 }

@@ -14,8 +14,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1, pitch = 1;
         [NonSerialized] public List<string> played = new List<string>();
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) => played.Add($"{clip.name} (volume {volumeScale * volume:0.00})");
-        public void Play() => played.Add($"{clip.name} (volume {volume:0.00}, pitch {pitch:0.00})");
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1) => played.Add(clip.name);
+        public void Play() => played.Add($"{clip.name} (pitch {pitch:0.00})");
     }
 
     public class AnimationClip : Object { public float length = 1; }

@@ -89,10 +89,10 @@ namespace UnityEngine
             return hits.Length > 0;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap(Collider a, Vector3 ca, float ra, Collider b, Vector3 cb, float rb)
         {
-            if (a is SphereCollider) return Vector3.Distance(b.Closest(a.worldCenter), a.worldCenter) <= a.Reach;
-            return b is SphereCollider && Overlap(b, a);
+            if (a is SphereCollider) return b is SphereCollider ? Vector3.Distance(ca, cb) <= ra + rb : Vector3.Distance(b.Closest(ca), ca) <= ra;
+            return b is SphereCollider && Overlap(b, cb, rb, a, ca, ra);
         }
 
         static void Send(Collider to, Collider other, string message)
@@ -104,13 +104,14 @@ namespace UnityEngine
         /// One fixed step of triggers: pairs are swept along x, and each new or ended overlap is sent to both sides.
         internal static void Step()
         {
-            var list = Engine.colliders.Where(c => c.isActiveAndEnabled).Select(c => (c, x: c.worldCenter.x, r: c.Reach)).OrderBy(e => e.x - e.r).ToArray();
+            var list = Engine.colliders.Where(c => c.isActiveAndEnabled).Select(c => (c, at: c.worldCenter, r: c.Reach)).OrderBy(e => e.at.x - e.r).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < list.Length; i++)
-                for (int j = i + 1; j < list.Length && list[j].x - list[j].r <= list[i].x + list[i].r; j++)
+                for (int j = i + 1; j < list.Length && list[j].at.x - list[j].r <= list[i].at.x + list[i].r; j++)
                 {
-                    Collider a = list[i].c, b = list[j].c;
-                    if ((a.isTrigger || b.isTrigger) && Overlap(a, b)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    var (a, ca, ra) = list[i];
+                    var (b, cb, rb) = list[j];
+                    if ((a.isTrigger || b.isTrigger) && Overlap(a, ca, ra, b, cb, rb)) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach (var p in now.Where(p => !touching.Contains(p)).ToArray())
             {
