@@ -9,10 +9,15 @@ public static class Game
 {
     public static void Open(int scene)
     {
+        foreach (var key in (KeyCode[])System.Enum.GetValues(typeof(KeyCode))) Input.SetKey(key, false);
+        Input.SetTouches();
+        Engine.Frame();
         PlayerPrefs.DeleteAll();
         Scenes.Register();
         Engine.Load(scene);
     }
+
+    public static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.05f, $"expected {expected}, got {actual}");
 
     public static Button Button(string name) => Object.FindObjectsOfType<Button>().First(b => b.name == name);
 }
