@@ -42,7 +42,7 @@ public static class Program
         }
     }
 
-    static IEnumerable<T> Shown<T>() where T : Component => Engine.sceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null);
+    static IEnumerable<T> Shown<T>() where T : Component => Engine.sceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
 
     static bool Under<T>(Component c) where T : Component
     {
