@@ -84,6 +84,9 @@ public static class Program
                 + $"soldiers {c.soldiercount} ({soldiers.Count(s => !s.knight)} villagers, {soldiers.Count(s => s.knight)} knights, {soldiers.Count(s => s.state == "idle")} in formation), "
                 + $"{c.state}{(c.target ? " castle " + (Array.IndexOf(castles, c.target) + 1) : "")}{menu}{(c.arrow.enabled ? $", arrow {c.arrow.rectTransform.sizeDelta.y:0}" : "")}");
         }
+        foreach (var m in Shown<castlesave>()) Console.WriteLine($"marker at {m.transform.position}: owner {m.CastleId}");
+        foreach (var g in Shown<Graphic>().Where(g => g.GetComponent<BaseVertexEffect>() != null))
+            Console.WriteLine($"gradient on {g.name}: corners " + string.Join(", ", g.Draw().Select(v => v.color)));
         foreach (var t in Shown<Text>().Where(t => t.enabled && t.text != "" && !Under<Castle>(t)))
             Console.WriteLine($"text {t.name}: {t.text.Replace("\n", " / ")}");
         var buttons = Shown<Button>().Where(b => !Under<Castle>(b));

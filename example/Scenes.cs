@@ -16,9 +16,10 @@ public static class Scenes
     public static void Register()
     {
         Engine.scenes[0] = MainMenuScene;
-        Engine.scenes[1] = () => Level((0, -10, 1), (-12, 2, 0), (12, 2, 0));
+        Engine.scenes[1] = TutorialLevel;
         Engine.scenes[2] = () => Level((0, -14, 1), (0, 14, 2), (-14, 0, 0), (14, 0, 0));
-        Engine.scenes[12] = () => Level();
+        Engine.scenes[12] = CustomLevel;
+        Engine.scenes[13] = EditorScene;
     }
 
     static GameObject Obj(string name, Transform parent = null, params Type[] types)
@@ -75,7 +76,7 @@ public static class Scenes
         var menu = MainCamera(new Vector3(0, 40, -20), new Vector3(70, 0, 0)).AddComponent<MainMenu>();
         var canvas = Ui("Canvas", null).transform;
         var title = Panel("Title", canvas, 0);
-        Txt("Name", title.transform, "Castle Conquest");
+        Txt("Name", title.transform, "Castle Conquest").gameObject.AddComponent<Gradient>();
         Btn("Play", title.transform, menu, "menustate", 1);
         var page = Panel("Levels", canvas, 0);
         Btn("Back", page.transform, menu, "menustate", -1);
@@ -129,13 +130,13 @@ public static class Scenes
             if (i == 0) Btn("Resume", panel.transform, menu, "closemenu");
             Btn("Retry", panel.transform, menu, "retry");
             Btn("Exit", panel.transform, menu, "exit");
-            panel.SetActive(false);
+            panel.AddComponent<disablethis>();
             return (RectTransform)panel.transform;
         }).ToArray();
         Btn("Pause", canvas, menu, "openmenu", 0);
         menu.Achievements = Panel("Achievements", canvas, 0);
         menu.Achievements.AddComponent<showminutes>().achievements = Enumerable.Range(1, 3).Select(i => Txt("Time" + i, menu.Achievements.transform)).ToArray();
-        menu.Achievements.SetActive(false);
+        menu.Achievements.AddComponent<disablethis>();
         var map = Ui("radar", canvas);
         ((RectTransform)map.transform).sizeDelta = new Vector2(160, 180);
         var r = map.AddComponent<radar>();
@@ -151,12 +152,18 @@ public static class Scenes
         env.distance = new Vector2(10, 10);
         for (int i = 0; i < 3; i++) Obj("cloud", null, typeof(SpriteRenderer), typeof(cloud)).GetComponent<cloud>().boundries = new Rect(-100, -100, 200, 200);
         foreach (var c in Engine.sceneObjects.Select(g => g.GetComponent<SpriteRenderer>()).Where(c => c != null)) c.enabled = false;
+        Obj("alghotirm", null, typeof(alghotirm));
+        Floor();
+        Fader(canvas);
+        return canvas;
+    }
+
+    static void Floor()
+    {
         var floor = Obj("Floor", null, typeof(BoxCollider));
         floor.layer = 10;
         floor.GetComponent<BoxCollider>().size = new Vector3(400, 0.1f, 400);
         floor.transform.position = new Vector3(0, -0.05f, 0);
-        Fader(canvas);
-        return canvas;
     }
 
     static GameObject SoldierPrefab(string name, bool knight)
@@ -217,9 +224,9 @@ public static class Scenes
         return Engine.Prefab(g);
     }
 
-    static void Level(params (float x, float z, int owner)[] castles)
+    static (Transform, GameObject) Level(params (float x, float z, int owner)[] castles)
     {
-        LevelFrame();
+        var canvas = LevelFrame();
         var prefab = CastlePrefab();
         foreach (var (x, z, owner) in castles)
         {
@@ -227,5 +234,41 @@ public static class Scenes
             c.playerid = owner;
             c.enabled = true;
         }
+        return (canvas, prefab);
+    }
+
+    static void TutorialLevel()
+    {
+        var (canvas, _) = Level((0, -10, 1), (-12, 2, 0), (12, 2, 0));
+        var page = Panel("Tutorial", canvas, 1);
+        page.AddComponent<enablethis>();
+        var t = page.AddComponent<tutorial>();
+        t.txt = Txt("Page", page.transform);
+        t.texts = new[] { "Your castle breeds soldiers.Three idle villagers make a knight", "Drag from your castle to another.Your soldiers go there", "Take every castle to win" };
+        Btn("Previous", page.transform, t, "change", -1);
+        Btn("Next", page.transform, t, "change", 1);
+    }
+
+    static void CustomLevel()
+    {
+        var (canvas, prefab) = Level();
+        var creator = Obj("castlecreator").AddComponent<castlecreator>();
+        creator.keepobj = prefab;
+        creator.datas = Txt("Castles", canvas);
+    }
+
+    static void EditorScene()
+    {
+        MainCamera(new Vector3(0, 40, 0), new Vector3(90, 0, 0));
+        Floor();
+        var saver = Obj("castlesaver").AddComponent<castlesaver>();
+        var marker = Obj("Circle", null, typeof(SphereCollider));
+        marker.GetComponent<SphereCollider>().radius = 1.5f;
+        var save = marker.AddComponent<castlesave>();
+        save.textid = Txt("Owner", marker.transform, "0");
+        Btn("Plus", marker.transform, save, "value", 1);
+        Btn("Minus", marker.transform, save, "value", -1);
+        saver.place = Engine.Prefab(marker);
+        Btn("Save", Ui("Canvas", null).transform, saver, "SaveCastles");
     }
 }
