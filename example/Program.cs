@@ -82,7 +82,7 @@ public static class Program
             var menu = c.buttons.GetComponent<CanvasGroup>().alpha > 0 ? ", menu open: " + string.Join(", ", new[] { c.upgradebutton, c.cancelbutton }.Select(b => b.name + (Responds(b.GetComponent<Button>()) ? " responds" : " does not respond"))) : "";
             Console.WriteLine($"castle {Array.IndexOf(castles, c) + 1} at {at} screen {(Vector2)camera.WorldToScreenPoint(at)}: owner {c.playerid}, level {c.keeptext.text}, health {c.health}, range {c.range}, "
                 + $"soldiers {c.soldiercount} ({soldiers.Count(s => !s.knight)} villagers, {soldiers.Count(s => s.knight)} knights, {soldiers.Count(s => s.state == "idle")} in formation), "
-                + $"{c.state}{(c.target ? " castle " + (Array.IndexOf(castles, c.target) + 1) : "")}{menu}{(c.arrow.enabled ? $", arrow {c.arrow.rectTransform.sizeDelta.y:0}" : "")}");
+                + $"{c.state}{(c.target ? " castle " + (Array.IndexOf(castles, c.target) + 1) : "")}{menu}{(c.circle.enabled ? ", circle shown" : "")}{(c.arrow.enabled ? $", arrow {c.arrow.rectTransform.sizeDelta.y:0}" : "")}");
         }
         foreach (var m in Shown<castlesave>()) Console.WriteLine($"marker at {m.transform.position}: owner {m.CastleId}");
         foreach (var g in Shown<Graphic>().Where(g => g.GetComponent<BaseVertexEffect>() != null))

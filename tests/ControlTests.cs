@@ -5,11 +5,6 @@ using Xunit;
 
 public class ControlTests
 {
-    static void Do(params string[] commands)
-    {
-        foreach (var c in commands) Program.Execute(c);
-    }
-
     static string Mouse(Castle c)
     {
         var p = Camera.main.WorldToScreenPoint(c.transform.position);
@@ -19,22 +14,22 @@ public class ControlTests
     static Castle[] Castles => Object.FindObjectsOfType<Castle>();
 
     static void Drag(Castle from, Castle to, params string[] during) =>
-        Do(new[] { Mouse(from), "down 0", "wait 0.1", Mouse(to), "wait 0.2" }.Concat(during).Concat(new[] { "up 0", "wait 0.1" }).ToArray());
+        Game.Do(new[] { Mouse(from), "down 0", "wait 0.1", Mouse(to), "wait 0.2" }.Concat(during).Concat(new[] { "up 0", "wait 0.1" }).ToArray());
 
     [Fact]
     public void ClickOpensTheMenuUpgradeLevelsUpAndCancelStops()
     {
         Game.Open(1);
         var own = Castles[0];
-        Do("wait 8");
-        Do(Mouse(own), "down 0", "wait 0.1", "up 0", "wait 0.5");
+        Game.Do("wait 8");
+        Game.Do(Mouse(own), "down 0", "wait 0.1", "up 0", "wait 0.5");
         Assert.True(own.buttons.GetComponent<CanvasGroup>().alpha > 0);
         Assert.False(Program.Responds(own.cancelbutton.GetComponent<Button>()));
-        Do("click Upgrade", "wait 10");
+        Game.Do("click Upgrade", "wait 10");
         Assert.Equal("upgrading", own.state);
         Assert.Equal(2, own.keeplevel);
         Assert.Equal(27.5f, own.range);
-        Do(Mouse(own), "down 0", "wait 0.1", "up 0", "wait 0.5", "click Cancel", "wait 2");
+        Game.Do(Mouse(own), "down 0", "wait 0.1", "up 0", "wait 0.5", "click Cancel", "wait 2");
         Assert.Equal("idle", own.state);
         Assert.Equal(2, own.keeplevel);
         Assert.NotEmpty(own.soldiers);
@@ -44,7 +39,7 @@ public class ControlTests
     public void DragSendsSoldiersOnlyToACastleInRange()
     {
         Game.Open(2);
-        Do("wait 8");
+        Game.Do("wait 8");
         var c = Castles;
         Drag(c[0], c[1]);
         Assert.Null(c[0].target);
@@ -53,7 +48,7 @@ public class ControlTests
         Assert.Equal("attacking", c[0].state);
         Drag(c[0], c[3], "down 1", "wait 0.1", "up 1");
         Assert.Equal(c[2], c[0].target);
-        Do("wait 2");
+        Game.Do("wait 2");
         Assert.Contains(c[0].soldiers, s => s.state == "goingtokeep");
     }
 
@@ -61,21 +56,21 @@ public class ControlTests
     public void CameraPansZoomsAndStaysInBoundsAndEditorKeysWork()
     {
         Game.Open(1);
-        Do("wait 1");
+        Game.Do("wait 1");
         var camera = Camera.main.transform;
         var start = camera.position;
-        Do("mouse 100 100", "down 0", "wait 0.1", "mouse 300 200", "wait 1", "up 0");
+        Game.Do("mouse 100 100", "down 0", "wait 0.1", "mouse 300 200", "wait 1", "up 0");
         Game.Near(start + new Vector3(-10, 0, -5), camera.position);
-        Do("mouse 400 300", "down 1", "wait 0.1", "mouse 400 360", "wait 1", "up 1", "wait 0.1");
+        Game.Do("mouse 400 300", "down 1", "wait 0.1", "mouse 400 360", "wait 1", "up 1", "wait 0.1");
         Assert.Equal(start.y - 3, camera.position.y, 1);
-        Do("touch 300 300 500 300", "wait 0.1", "touch 100 300 700 300", "wait 1", "untouch", "wait 0.1");
+        Game.Do("touch 300 300 500 300", "wait 0.1", "touch 100 300 700 300", "wait 1", "untouch", "wait 0.1");
         Assert.Equal(7, camera.position.y, 1);
-        for (int i = 0; i < 6; i++) Do("mouse 790 10", "down 0", "wait 0.1", "mouse 10 590", "wait 0.5", "up 0", "wait 0.1");
+        for (int i = 0; i < 6; i++) Game.Do("mouse 790 10", "down 0", "wait 0.1", "mouse 10 590", "wait 0.5", "up 0", "wait 0.1");
         Game.Near(new Vector3(80, 7, -110), camera.position);
-        Do("key Space", "key Alpha3", "wait 1", "unkey Alpha3");
+        Game.Do("key Space", "key Alpha3", "wait 1", "unkey Alpha3");
         Assert.Equal(5, Time.timeScale);
         Assert.True(GameObject.Find("Coordinates").GetComponent<Text>().enabled);
-        Do("unkey Space", "key Alpha2", "wait 0.1", "unkey Alpha2");
+        Game.Do("unkey Space", "key Alpha2", "wait 0.1", "unkey Alpha2");
         Assert.Equal(1, Application.loadedLevel);
         Assert.True(Time.timeSinceLevelLoad < 0.1f);
     }

@@ -5,12 +5,7 @@ using Xunit;
 
 public class EditorTests
 {
-    static void Do(params string[] commands)
-    {
-        foreach (var c in commands) Program.Execute(c);
-    }
-
-    static void RightClick(int x, int y) => Do($"mouse {x} {y}", "down 1", "wait 0.1", "up 1", "wait 0.1");
+    static void RightClick(int x, int y) => Game.Do($"mouse {x} {y}", "down 1", "wait 0.1", "up 1", "wait 0.1");
 
     [Fact]
     public void SavedLayoutBecomesTheCustomLevelAndNothingSavedIsLost()
@@ -24,11 +19,11 @@ public class EditorTests
         RightClick(500, 400);
         RightClick(600, 200);
         RightClick(600, 200);
-        Do("mouse 400 300", "down 0", "wait 0.1", "mouse 300 300", "wait 0.2", "up 0", "click Plus 2", "click Plus 2");
+        Game.Do("mouse 400 300", "down 0", "wait 0.1", "mouse 300 300", "wait 0.2", "up 0", "click Plus 2", "click Plus 2");
         var markers = Object.FindObjectsOfType<castlesave>().Select(m => (m.transform.position, m.CastleId)).ToArray();
         Assert.Equal(2, markers.Length);
         Game.Near(new Vector3(-7.7f, 0.01f, 0), markers[0].position);
-        Do("click Save", "wait 0.1");
+        Game.Do("click Save", "wait 0.1");
         var castles = Object.FindObjectsOfType<Castle>();
         Assert.Equal(12, Application.loadedLevel);
         Assert.Equal(markers.Select(m => (Mathf.Round(m.position.x * 10) / 10, Mathf.Round(m.position.z * 10) / 10, m.CastleId)),
@@ -43,9 +38,9 @@ public class EditorTests
         Game.Open(13);
         RightClick(400, 300);
         var marker = Object.FindObjectOfType<castlesave>();
-        Do("click Minus");
+        Game.Do("click Minus");
         Assert.Equal(0, marker.CastleId);
-        Do("click Plus", "click Plus", "click Plus", "click Plus", "click Plus");
+        Game.Do("click Plus", "click Plus", "click Plus", "click Plus", "click Plus");
         Assert.Equal(4, marker.CastleId);
         Assert.Equal("4", marker.textid.text);
     }
@@ -60,10 +55,10 @@ public class EditorTests
         Assert.InRange(t.txt.text.Length, 1, first.Length - 1);
         Engine.Run(1);
         Assert.Equal(first, t.txt.text);
-        Do("click Previous");
+        Game.Do("click Previous");
         Assert.Equal(0, t.curval);
         Assert.Contains("page", sound.Instance.audioplay.played);
-        Do("click Next", "click Next", "click Next", "wait 2");
+        Game.Do("click Next", "click Next", "click Next", "wait 2");
         Assert.Equal(2, t.curval);
         Assert.Equal(t.texts[2], t.txt.text);
     }

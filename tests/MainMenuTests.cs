@@ -17,6 +17,11 @@ public static class Game
         Engine.Load(scene);
     }
 
+    public static void Do(params string[] commands)
+    {
+        foreach (var c in commands) Program.Execute(c);
+    }
+
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.05f, $"expected {expected}, got {actual}");
 
     public static Button Button(string name) => Object.FindObjectsOfType<Button>().First(b => b.name == name);
