@@ -69,7 +69,11 @@ public static class Scenes
         return g;
     }
 
-    static void Fader(Transform canvas) => Img("fader", canvas, Color.black).gameObject.AddComponent<fader>().img = canvas.GetChild(canvas.childCount - 1).GetComponent<Image>();
+    static void Fader(Transform canvas)
+    {
+        var img = Img("fader", canvas, Color.black);
+        img.gameObject.AddComponent<fader>().img = img;
+    }
 
     static void MainMenuScene()
     {
@@ -150,8 +154,12 @@ public static class Scenes
         env.area = new Rect(-40, -40, 40, 40);
         env.range = new Vector2(8, 12);
         env.distance = new Vector2(10, 10);
-        for (int i = 0; i < 3; i++) Obj("cloud", null, typeof(SpriteRenderer), typeof(cloud)).GetComponent<cloud>().boundries = new Rect(-100, -100, 200, 200);
-        foreach (var c in Engine.sceneObjects.Select(g => g.GetComponent<SpriteRenderer>()).Where(c => c != null)) c.enabled = false;
+        for (int i = 0; i < 3; i++)
+        {
+            var sky = Obj("cloud", null, typeof(SpriteRenderer), typeof(cloud));
+            sky.GetComponent<SpriteRenderer>().enabled = false;
+            sky.GetComponent<cloud>().boundries = new Rect(-100, -100, 200, 200);
+        }
         Obj("alghotirm", null, typeof(alghotirm));
         Floor();
         Fader(canvas);

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -41,6 +40,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         [NonSerialized] internal List<Component> components = new List<Component>();
+        [NonSerialized] internal bool inScene;
         public string tag = "Untagged";
         public int layer;
         public bool activeSelf { get; private set; } = true;
@@ -49,6 +49,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] types) : this(name, types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform())
         {
             Engine.objects.Add(this);
+            inScene = true;
             foreach (var t in types.Where(t => t != typeof(RectTransform))) AddComponent(t);
         }
 
@@ -71,7 +72,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (!Engine.loading && Engine.objects.Contains(this) && activeInHierarchy) Engine.Awaken(c);
+            if (!Engine.loading && inScene && activeInHierarchy) Engine.Awaken(c);
             return c;
         }
 
@@ -88,7 +89,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelf == value) return;
-            bool live = Engine.objects.Contains(this) && !Engine.loading && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+            bool live = inScene && !Engine.loading && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
             if (live && !value) Engine.Switch(this, false);
             activeSelf = value;
             if (live && value) Engine.Switch(this, true);
