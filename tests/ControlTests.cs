@@ -33,6 +33,16 @@ public class ControlTests
         Assert.Equal("idle", own.state);
         Assert.Equal(2, own.keeplevel);
         Assert.NotEmpty(own.soldiers);
+        own.keeplevel = own.keeplimit;
+        var progress = own.upgradesoldiers;
+        own.assignupgrade();
+        for (int i = 0; i < 30; i++)
+        {
+            own.health = own.keeplevel * 10 - 1;
+            own.upgradenow(3, null);
+        }
+        Assert.Equal(own.keeplimit, own.keeplevel);
+        Assert.Equal(progress, own.upgradesoldiers);
     }
 
     [Fact]

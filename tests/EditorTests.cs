@@ -33,6 +33,21 @@ public class EditorTests
     }
 
     [Fact]
+    public void SavedLayoutLoadsUnderACultureWithDecimalCommas()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Game.Open(13);
+            RightClick(600, 200);
+            Game.Do("click Save", "wait 0.1");
+            Assert.Equal(new[] { (15.4f, -7.7f) }, Object.FindObjectsOfType<Castle>().Select(c => (c.transform.position.x, c.transform.position.z)));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void OwnerButtonsStopAtZeroAndFour()
     {
         Game.Open(13);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 public class castlecreator : MonoBehaviour {
@@ -11,12 +12,12 @@ public class castlecreator : MonoBehaviour {
 		if (data.Length == 1)
 			return;
 		for (int i = 0; i < data.Length; i+=3) {
-			Vector3 pos = new Vector3 (float.Parse(data [i]), 0, float.Parse(data [i + 1]));
+			Vector3 pos = new Vector3 (float.Parse(data [i], CultureInfo.InvariantCulture), 0, float.Parse(data [i + 1], CultureInfo.InvariantCulture));
 			GameObject keep = (GameObject)Instantiate (keepobj, pos, transform.rotation);
 			Castle cur = keep.GetComponent<Castle> ();
 			cur.playerid = int.Parse (data [i+2]);
 			cur.enabled = true;
-			ds += string.Empty + float.Parse (data [i]) + " : " + float.Parse (data [i + 1]) +" : "+ int.Parse ( data [i + 2])+ "\n";
+			ds += string.Empty + float.Parse (data [i], CultureInfo.InvariantCulture) + " : " + float.Parse (data [i + 1], CultureInfo.InvariantCulture) +" : "+ int.Parse ( data [i + 2])+ "\n";
 		}
 		datas.text = ds;
 	}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class castlesaver : MonoBehaviour {
@@ -7,9 +8,9 @@ public class castlesaver : MonoBehaviour {
 	RaycastHit[] hits;
 	public void SaveCastles(){
 		castlesave[] data = FindObjectsOfType (typeof(castlesave)) as castlesave[];
-		string save = string.Empty + Mathf.Round(data [0].transform.position.x*10)/10 + "," + Mathf.Round(data [0].transform.position.z*10)/10 +","+data[0].CastleId;
+		string save = string.Empty + (Mathf.Round(data [0].transform.position.x*10)/10).ToString(CultureInfo.InvariantCulture) + "," + (Mathf.Round(data [0].transform.position.z*10)/10).ToString(CultureInfo.InvariantCulture) +","+data[0].CastleId;
 		for (int i = 1; i < data.Length; i++) {
-			save += "," + Mathf.Round (data [i].transform.position.x*10)/10 + "," + Mathf.Round (data [i].transform.position.z*10)/10 + "," + data[i].CastleId;
+			save += "," + (Mathf.Round (data [i].transform.position.x*10)/10).ToString(CultureInfo.InvariantCulture) + "," + (Mathf.Round (data [i].transform.position.z*10)/10).ToString(CultureInfo.InvariantCulture) + "," + data[i].CastleId;
 		}
 		PlayerPrefs.SetString ("savedata", save);
 		Application.LoadLevel (12);

@@ -243,7 +243,7 @@ public class Castle : MonoBehaviour
                 hlt -= (((keeplevel + 1) * 10) - upgradesoldiers);
                 upgradesoldiers = (keeplevel + 1) * 10;
             }
-            else if (hlt > 0)
+            else if (keeplevel < keeplimit && hlt > 0)
             {
                 upgradesoldiers += hlt;
                 hlt = 0;
