@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,8 +36,8 @@ public class EditorTests
     [Fact]
     public void SavedLayoutLoadsUnderACultureWithDecimalCommas()
     {
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             Game.Open(13);
@@ -44,7 +45,7 @@ public class EditorTests
             Game.Do("click Save", "wait 0.1");
             Assert.Equal(new[] { (15.4f, -7.7f) }, Object.FindObjectsOfType<Castle>().Select(c => (c.transform.position.x, c.transform.position.z)));
         }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
