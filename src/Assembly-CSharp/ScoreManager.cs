@@ -39,7 +39,7 @@ public class ScoreManager : MonoBehaviour
 		{
 			if (_ins == null)
 			{
-				_ins = UnityEngine.Object.FindObjectOfType<ScoreManager>();
+				_ins = FindObjectOfType<ScoreManager>();
 			}
 			return _ins;
 		}
@@ -83,7 +83,7 @@ public class ScoreManager : MonoBehaviour
 		{
 			timer = Time.timeSinceLevelLoad;
 			int minutes = Mathf.FloorToInt(timer / 60f);
-			int seconds = (int)(timer - (float)minutes * 60f);
+			int seconds = (int)(timer - minutes * 60f);
 			timertext.text = string.Format("{0:00} : {1:00}", minutes, seconds);
 			for (int j = 1; j < counter.Length; j++)
 			{
@@ -124,10 +124,7 @@ public class ScoreManager : MonoBehaviour
 			}
 			if (temphealth != counter[1].soldiercount)
 			{
-				DOTween.To(() => temphealth, delegate(int x)
-				{
-					temphealth = x;
-				}, counter[1].soldiercount, 0.45f).OnUpdate(changehealth);
+				DOTween.To(() => temphealth, x => temphealth = x, counter[1].soldiercount, 0.45f).OnUpdate(changehealth);
 			}
 			yield return new WaitForSeconds(0.5f);
 		}

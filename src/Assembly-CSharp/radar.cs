@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
@@ -72,11 +71,11 @@ public class radar : MonoBehaviour
 			val.dot.transform.GetComponent<Image>().color = val.colors[Mathf.Abs(val.playerid)];
 			return;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(diamond, base.transform.position, base.transform.rotation);
+		GameObject gameObject = (GameObject)Instantiate(diamond, transform.position, transform.rotation);
 		keeps.Add(val);
 		val.dot = gameObject.GetComponent<RectTransform>();
 		gameObject.GetComponent<Image>().color = val.colors[val.playerid];
-		gameObject.transform.SetParent(base.transform);
+		gameObject.transform.SetParent(transform);
 		gameObject.transform.SetSiblingIndex(0);
 		val.dot.anchoredPosition = calculatepos(val.transform.position);
 	}
@@ -89,11 +88,11 @@ public class radar : MonoBehaviour
 			{
 				return;
 			}
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(dot, base.transform.position, base.transform.rotation);
+			GameObject gameObject = (GameObject)Instantiate(dot, transform.position, transform.rotation);
 			soldiers.Add(val);
 			val.dot = gameObject.GetComponent<RectTransform>();
 			gameObject.GetComponent<Image>().color = val.home.colors[val.home.playerid];
-			gameObject.transform.SetParent(base.transform);
+			gameObject.transform.SetParent(transform);
 			gameObject.transform.SetSiblingIndex(0);
 			val.dot.anchoredPosition = calculatepos(val.transform.position);
 		}

@@ -20,14 +20,14 @@ public class showminutes : MonoBehaviour
 			times[0] = Int32.Parse(array[0]);
 			times[1] = Int32.Parse(array[1]);
 			times[2] = Int32.Parse(array[2]);
-			minutes = Mathf.FloorToInt((float)times[0] / 60f);
-			seconds = (int)((float)times[0] - (float)minutes * 60f);
+			minutes = Mathf.FloorToInt(times[0] / 60f);
+			seconds = (int)(times[0] - minutes * 60f);
 			achievements[0].text = string.Format("{0:00}:{1:00}", minutes, seconds);
-			minutes = Mathf.FloorToInt((float)times[1] / 60f);
-			seconds = (int)((float)times[1] - (float)minutes * 60f);
+			minutes = Mathf.FloorToInt(times[1] / 60f);
+			seconds = (int)(times[1] - minutes * 60f);
 			achievements[1].text = string.Format("{0:00}:{1:00}", minutes, seconds);
-			minutes = Mathf.FloorToInt((float)times[2] / 60f);
-			seconds = (int)((float)times[2] - (float)minutes * 60f);
+			minutes = Mathf.FloorToInt(times[2] / 60f);
+			seconds = (int)(times[2] - minutes * 60f);
 			achievements[2].text = string.Format("{0:00}:{1:00}", minutes, seconds);
 		}
 	}

@@ -43,13 +43,12 @@ public class soldier : MonoBehaviour
 		{
 			shields[Random.Range(0, shields.Length)].SetActive(true);
 		}
-		SkinnedMeshRenderer[] componentsInChildren = GetComponentsInChildren<SkinnedMeshRenderer>();
-		foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
+		foreach (SkinnedMeshRenderer skinnedMeshRenderer in GetComponentsInChildren<SkinnedMeshRenderer>())
 		{
 			skinnedMeshRenderer.material = clothes[home.playerid - 1];
 		}
-		base.transform.localScale = new Vector3(0.03f, 0.03f, 0.03f);
-		base.transform.DOScale(1f, 0.3f);
+		transform.localScale = new Vector3(0.03f, 0.03f, 0.03f);
+		transform.DOScale(1f, 0.3f);
 		GetComponent<Collider>().enabled = true;
 		StartCoroutine("routine");
 	}
@@ -59,8 +58,8 @@ public class soldier : MonoBehaviour
 		val.soldiers.Add(this);
 		place = val.soldiers.Count - 1;
 		home = val;
-		base.gameObject.layer = home.playerid + 11;
-		soldier.onsoldierchanged(this, true);
+		gameObject.layer = home.playerid + 11;
+		onsoldierchanged(this, true);
 	}
 
 	private IEnumerator routine()
@@ -110,7 +109,7 @@ public class soldier : MonoBehaviour
 					state = "upgrade";
 				}
 			}
-			else if ((bool)home.target)
+			else if (home.target)
 			{
 				dist = distance(home.target.gatherpoint.position);
 				if (dist > 5f)
@@ -187,7 +186,7 @@ public class soldier : MonoBehaviour
 		nav.enabled = false;
 		GetComponent<NavMeshObstacle>().enabled = true;
 		GetComponent<Animation>().CrossFade("idle-03");
-		base.transform.DORotate(new Vector3(0f, 180f, 0f), 0.5f);
+		transform.DORotate(new Vector3(0f, 180f, 0f), 0.5f);
 	}
 
 	public void gotoupgradeprepare()
@@ -241,28 +240,28 @@ public class soldier : MonoBehaviour
 	private void destroyend()
 	{
 		destroystuff();
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private void destroystuff()
 	{
-		soldier.onsoldierchanged(this, false);
-		if ((bool)home)
+		onsoldierchanged(this, false);
+		if (home)
 		{
 			home.remove(place);
 		}
 		smoking();
-		if ((bool)dot)
+		if (dot)
 		{
-			UnityEngine.Object.Destroy(dot.gameObject);
+			Destroy(dot.gameObject);
 		}
 	}
 
 	private void smoking()
 	{
-		if ((bool)home)
+		if (home)
 		{
-			UnityEngine.Object.Instantiate(home.smoke, base.transform.position + new Vector3(0f, 0.5f, 0f), base.transform.rotation);
+			Instantiate(home.smoke, transform.position + new Vector3(0f, 0.5f, 0f), transform.rotation);
 		}
 	}
 
@@ -294,13 +293,13 @@ public class soldier : MonoBehaviour
 
 	private IEnumerator attacksequence(soldier val)
 	{
-		base.transform.DORotate(new Vector3(0f, Quaternion.LookRotation(val.transform.position - base.transform.position).eulerAngles.y, 0f), 0.3f);
+		transform.DORotate(new Vector3(0f, Quaternion.LookRotation(val.transform.position - transform.position).eulerAngles.y, 0f), 0.3f);
 		int anim = Random.Range(1, 9);
 		GetComponent<Animation>().CrossFade("attack-0" + anim);
 		float length = GetComponent<Animation>()["attack-0" + anim].clip.length;
 		float rand = Random.Range(0f, length);
 		yield return new WaitForSeconds(length - rand);
-		sound.Instance.playatplace(Random.Range(1, 9), base.transform.position);
+		sound.Instance.playatplace(Random.Range(1, 9), transform.position);
 		yield return new WaitForSeconds(rand);
 	}
 
@@ -360,7 +359,7 @@ public class soldier : MonoBehaviour
 		float ringend = ring * ring;
 		float span = (ringend - ringstart) / 2f;
 		Vector2 offset;
-		if ((float)index <= span + ringstart)
+		if (index <= span + ringstart)
 		{
 			offset = new Vector2(half * side, index - ringstart);
 		}
@@ -373,13 +372,13 @@ public class soldier : MonoBehaviour
 
 	private float distance(Vector3 pos)
 	{
-		return Vector3.Distance(base.transform.position, pos);
+		return Vector3.Distance(transform.position, pos);
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
 		soldier component = other.GetComponent<soldier>();
-		if ((bool)component && component.home.playerid != home.playerid && !enemies.Contains(component))
+		if (component && component.home.playerid != home.playerid && !enemies.Contains(component))
 		{
 			enemies.Add(component);
 		}
@@ -388,7 +387,7 @@ public class soldier : MonoBehaviour
 	private void OnTriggerExit(Collider other)
 	{
 		soldier component = other.GetComponent<soldier>();
-		if ((bool)component && component.home.playerid != home.playerid && enemies.Contains(component))
+		if (component && component.home.playerid != home.playerid && enemies.Contains(component))
 		{
 			enemies.Remove(component);
 		}

@@ -16,7 +16,7 @@ public class sound : MonoBehaviour
 		{
 			if (_ins == null)
 			{
-				_ins = (sound)UnityEngine.Object.FindObjectOfType(typeof(sound));
+				_ins = (sound)FindObjectOfType(typeof(sound));
 			}
 			return _ins;
 		}
@@ -32,14 +32,14 @@ public class sound : MonoBehaviour
 
 	public void playatplace(int val, Vector3 place)
 	{
-		float volume = 5f / Vector3.Distance(base.transform.position, place);
+		float volume = 5f / Vector3.Distance(transform.position, place);
 		audioplay.PlayOneShot(clips[val], volume);
 	}
 
 	public void playwithpitch(int val, Vector3 place, float curpitch)
 	{
 		curpitch = 1f + curpitch / 100f;
-		float volume = 10f / Vector3.Distance(base.transform.position, place);
+		float volume = 10f / Vector3.Distance(transform.position, place);
 		audiopitch.volume = volume;
 		audiopitch.pitch = curpitch;
 		audiopitch.clip = clips[val];

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -22,11 +21,11 @@ public class CFX_AutoDestructShuriken : MonoBehaviour
 			{
 				if (OnlyDeactivate)
 				{
-					base.gameObject.SetActive(false);
+					gameObject.SetActive(false);
 				}
 				else
 				{
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 				break;
 			}
