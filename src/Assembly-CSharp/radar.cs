@@ -71,12 +71,12 @@ public class radar : MonoBehaviour
 			val.dot.transform.GetComponent<Image>().color = val.colors[Mathf.Abs(val.playerid)];
 			return;
 		}
-		GameObject gameObject = (GameObject)Instantiate(diamond, transform.position, transform.rotation);
+		GameObject newdot = (GameObject)Instantiate(diamond, transform.position, transform.rotation);
 		keeps.Add(val);
-		val.dot = gameObject.GetComponent<RectTransform>();
-		gameObject.GetComponent<Image>().color = val.colors[val.playerid];
-		gameObject.transform.SetParent(transform);
-		gameObject.transform.SetSiblingIndex(0);
+		val.dot = newdot.GetComponent<RectTransform>();
+		newdot.GetComponent<Image>().color = val.colors[val.playerid];
+		newdot.transform.SetParent(transform);
+		newdot.transform.SetSiblingIndex(0);
 		val.dot.anchoredPosition = calculatepos(val.transform.position);
 	}
 
@@ -88,12 +88,12 @@ public class radar : MonoBehaviour
 			{
 				return;
 			}
-			GameObject gameObject = (GameObject)Instantiate(dot, transform.position, transform.rotation);
+			GameObject newdot = (GameObject)Instantiate(dot, transform.position, transform.rotation);
 			soldiers.Add(val);
-			val.dot = gameObject.GetComponent<RectTransform>();
-			gameObject.GetComponent<Image>().color = val.home.colors[val.home.playerid];
-			gameObject.transform.SetParent(transform);
-			gameObject.transform.SetSiblingIndex(0);
+			val.dot = newdot.GetComponent<RectTransform>();
+			newdot.GetComponent<Image>().color = val.home.colors[val.home.playerid];
+			newdot.transform.SetParent(transform);
+			newdot.transform.SetSiblingIndex(0);
 			val.dot.anchoredPosition = calculatepos(val.transform.position);
 		}
 		else

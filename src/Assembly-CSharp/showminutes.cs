@@ -16,10 +16,10 @@ public class showminutes : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey("time" + Application.loadedLevel))
 		{
-			string[] array = PlayerPrefs.GetString("time" + Application.loadedLevel).Split(char.Parse(","));
-			times[0] = Int32.Parse(array[0]);
-			times[1] = Int32.Parse(array[1]);
-			times[2] = Int32.Parse(array[2]);
+			string[] parts = PlayerPrefs.GetString("time" + Application.loadedLevel).Split(char.Parse(","));
+			times[0] = Int32.Parse(parts[0]);
+			times[1] = Int32.Parse(parts[1]);
+			times[2] = Int32.Parse(parts[2]);
 			minutes = Mathf.FloorToInt(times[0] / 60f);
 			seconds = (int)(times[0] - minutes * 60f);
 			achievements[0].text = string.Format("{0:00}:{1:00}", minutes, seconds);

@@ -117,25 +117,25 @@ public class ai : MonoBehaviour {
 	}
 
 	int maximumsoldier(List<Castle> curkeeps){
-		int soldier=0;
-		int tempsoldier=0;
+		int count=0;
+		int index=0;
 		for(int i=0;i<curkeeps.Count; i++){
-			if(curkeeps[i].soldiercount>soldier){
-				soldier=curkeeps[i].soldiercount;
-				tempsoldier=i;
+			if(curkeeps[i].soldiercount>count){
+				count=curkeeps[i].soldiercount;
+				index=i;
 			}
 		}
-		return tempsoldier;
+		return index;
 	}
 	int minimumsoldier(List<Castle> curkeeps){
-		int soldier=1000;
-		int tempsoldier=0;
+		int count=1000;
+		int index=0;
 		for(int i=0;i<curkeeps.Count; i++){
-			if(curkeeps[i].soldiercount<soldier){
-				soldier=curkeeps[i].soldiercount;
-				tempsoldier=i;
+			if(curkeeps[i].soldiercount<count){
+				count=curkeeps[i].soldiercount;
+				index=i;
 			}
 		}
-		return tempsoldier;
+		return index;
 	}
 }

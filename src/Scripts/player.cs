@@ -207,8 +207,8 @@ public class player : MonoBehaviour
             {
                 selectedkeep.arrow.enabled = true;
                 selectedkeep.arrow.GetComponent<RectTransform>().sizeDelta = new Vector2(64f, (Mathf.Clamp(distance, distance, selectedkeep.range) - 3.5f) * 33.3333f);
-                var newpoint = Quaternion.LookRotation(between);
-                selectedkeep.arrow.transform.parent.localEulerAngles = new Vector3(0, 0, -newpoint.eulerAngles.y);
+                var rotation = Quaternion.LookRotation(between);
+                selectedkeep.arrow.transform.parent.localEulerAngles = new Vector3(0, 0, -rotation.eulerAngles.y);
             }
         }
     }
@@ -250,8 +250,8 @@ public class player : MonoBehaviour
                 var distance = Vector3.Distance(selectedkeep.transform.position, selectedkeep.target.transform.position);
 
                 selectedkeep.arrow.GetComponent<RectTransform>().sizeDelta = new Vector2(64f, (distance - 6.5f) * 33.3333f);
-                var newpoint = Quaternion.LookRotation(between);
-                selectedkeep.arrow.transform.parent.localEulerAngles = new Vector3(0, 0, -newpoint.eulerAngles.y);
+                var rotation = Quaternion.LookRotation(between);
+                selectedkeep.arrow.transform.parent.localEulerAngles = new Vector3(0, 0, -rotation.eulerAngles.y);
             }
             else
             {
