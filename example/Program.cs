@@ -18,7 +18,7 @@ public static class Program
         while ((line = Console.ReadLine()) != null) Execute(line);
     }
 
-    /// Carries out one command of PLAN.md.
+    /// Carries out one typed command (the README lists them).
     public static void Execute(string line)
     {
         var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

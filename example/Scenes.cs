@@ -1,4 +1,4 @@
-// The example's scenes, built in code as Unity's scene files would hold them (PLAN.md), with blank placeholder art.
+// The example's scenes, built in code as Unity's scene files would hold them, with blank placeholder art.
 using System;
 using System.Collections.Generic;
 using System.Linq;

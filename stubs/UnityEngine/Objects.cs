@@ -1,4 +1,4 @@
-// Stand-in for Unity's object model (not Unity's code): objects, components, transforms and scripts, as PLAN.md describes.
+// Stand-in for Unity's object model (not Unity's code): objects, components, transforms and scripts.
 using System;
 using System.Collections;
 using System.Collections.Generic;

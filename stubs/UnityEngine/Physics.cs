@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics, camera, input and navigation (not Unity's code), as PLAN.md describes.
+// Stand-in for Unity's physics, camera, input and navigation (not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Linq;
